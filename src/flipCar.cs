@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class flipCar : MonoBehaviour
+{
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.F))
+        {
+            // Zeroes the Z angle to set the car upright.
+            transform.rotation = Quaternion.Euler(transform.rotation.x, transform.rotation.y, 0.0f);
+        }
+    }
+}
