@@ -3,8 +3,6 @@ using System.IO;
 using System;
 using System.Threading;
 using System.Collections.Generic;
-using Photon;
-using UnityStandardAssets.Vehicles.Car;
 
 //add track, vehicle and other な Statics and Utility functions here.
 public class Globals : MonoBehaviour
@@ -454,7 +452,7 @@ public class Globals : MonoBehaviour
 				wheelHitBR2.GetComponent<Wheel>().steerable = Convert.ToBoolean(wLine.Split(","[0])[19]);
 				wheelHitBR2.GetComponent<Wheel>().slideThreshold = Convert.ToSingle(wLine.Split(","[0])[22]);
 				wheelHitBR2.GetComponent<Wheel>().particleRate = Convert.ToSingle(wLine.Split(","[0])[21]);
-				wheelHitBR2.GetComponent<Wheel>().wheelModel = _wheelModel.transform;
+				wheelHitBR2.GetComponent<Wheel>().wheelModel = brWheel2.transform;
 				wheelHitBR2.GetComponent<Wheel>().StartPublic();
 				wheelArr.Add(wheelHitBR2.GetComponent<Wheel>());
 			}
@@ -467,7 +465,7 @@ public class Globals : MonoBehaviour
 				wheelHitBL2.GetComponent<Wheel>().steerable = Convert.ToBoolean(wLine.Split(","[0])[19]);
 				wheelHitBL2.GetComponent<Wheel>().slideThreshold = Convert.ToSingle(wLine.Split(","[0])[22]);
 				wheelHitBL2.GetComponent<Wheel>().particleRate = Convert.ToSingle(wLine.Split(","[0])[21]);
-				wheelHitBL2.GetComponent<Wheel>().wheelModel = _wheelModel.transform;
+				wheelHitBL2.GetComponent<Wheel>().wheelModel = blWheel2.transform;
 				wheelHitBL2.GetComponent<Wheel>().StartPublic();
 				wheelArr.Add(wheelHitBL2.GetComponent<Wheel>());
 			}

@@ -1,8 +1,5 @@
 using UnityEngine;
 using System;
-using Photon;
-using UnityStandardAssets.Vehicles.Car;
-using UnityStandardAssets.Utility;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -135,6 +135,9 @@ public class RaceSceneInit : MonoBehaviour {
 		        if (varName=="laps") {
 		          RaceManager.numLaps = System.Convert.ToInt32(varVal);
 		        }
+		        if (varName == "reward") {
+		          RaceManager.reward = System.Convert.ToInt32(varVal);
+		        }
 		        if (varName == "checkpoints") {
 		          // The value names another file in the same races folder.
 		          check = Globals.pathFromFile(Globals.dataPath+"/levels/"+level+"/races/"+varVal+".txt");
@@ -159,7 +162,7 @@ public class RaceSceneInit : MonoBehaviour {
 		          SetupWheels(ref aCar);
 		          ai.AddComponent<CarManager>();
 		          ai.GetComponent<CarManager>().aiPlayer = true;
-		          ai.GetComponent<CarManager>().FrontLeft = playerCar.GetComponent<CarController>()
+		          ai.GetComponent<CarManager>().FrontLeft = ai.GetComponent<CarController>()
 		            .wheels[0].gameObject.GetComponent<WheelCollider>();
 		          ai.GetComponent<CarManager>().PublicAwake();
 		          GameObject gob3 = new GameObject("AiAdditionalSound");

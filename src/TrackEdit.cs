@@ -226,7 +226,7 @@ public class TrackEdit : MonoBehaviour {
                     Quaternion.FromToRotation(placedMdoels[0].transform.position, placedMdoels[1].transform.position).eulerAngles.y;
                 startPositions += 90;
 
-                var spf = string.Empty + placedMdoels[1].transform.rotation.x + "," + placedMdoels[1].transform.rotation.y + "," + placedMdoels[1].transform.rotation.z + "," + startPositions;
+                var spf = string.Empty + placedMdoels[1].transform.position.x + "," + placedMdoels[1].transform.position.y + "," + placedMdoels[1].transform.position.z + "," + startPositions;
 
                 if (genAI) {
                     trackInfo += "\nraces=circuit0";

@@ -7,7 +7,7 @@ public class flipCar : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.F))
         {
             // Zeroes the Z angle to set the car upright.
-            transform.rotation = Quaternion.Euler(transform.rotation.x, transform.rotation.y, 0.0f);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, 0.0f);
         }
     }
 }
