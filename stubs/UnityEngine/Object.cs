@@ -116,6 +116,7 @@ namespace UnityEngine
 		}
 
 		public GameObject gameObject { get { return this; } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		public bool activeSelf { get { return activeSelf_; } internal set { activeSelf_ = value; } }
 
