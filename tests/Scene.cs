@@ -19,8 +19,13 @@ public static class Scene
 		return Path.Combine(dir, "data");
 	}
 
+	static string copy;
+
 	public static void Reset()
 	{
+		if (copy != null)
+			Directory.Delete(copy, true);
+		copy = null;
 		Host.Clear();
 		Globals.dataPath = Data;
 		Globals.track = "level1";
@@ -58,7 +63,7 @@ public static class Scene
 	// A copy of data/ that a test may write into.
 	public static string CopyData()
 	{
-		string copy = Path.Combine(Path.GetTempPath(), "mcr-" + Guid.NewGuid());
+		copy = Path.Combine(Path.GetTempPath(), "mcr-" + Guid.NewGuid());
 		foreach (string file in Directory.GetFiles(Data, "*", SearchOption.AllDirectories)) {
 			string to = Path.Combine(copy, Path.GetRelativePath(Data, file));
 			Directory.CreateDirectory(Path.GetDirectoryName(to));

@@ -113,12 +113,14 @@ namespace UnityEngine
 			a %= 360;
 			if (a < 0)
 				a += 360;
-			return a >= 359.9999f ? 0 : a;
+			return a >= 359.9999f || a == 0 ? 0 : a;
 		}
 
 		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
 		{
 			Vector3 a = from.normalized, b = to.normalized;
+			if (a == Vector3.zero || b == Vector3.zero)
+				return identity;
 			float d = Mathf.Clamp(Vector3.Dot(a, b), -1, 1);
 			Vector3 axis = Vector3.Cross(a, b);
 			if (axis.sqrMagnitude < 1e-12f) {
