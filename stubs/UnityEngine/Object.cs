@@ -87,6 +87,8 @@ namespace UnityEngine
 			return g;
 		}
 
+		internal Object Copy() { return (Object)MemberwiseClone(); }
+
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }

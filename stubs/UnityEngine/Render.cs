@@ -83,8 +83,18 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material[] materials = new Material[0];
 
+		Renderer owner;
+
+		// As in Unity, the first read gives this renderer its own copy of the material.
 		public Material material {
-			get { return materials.Length > 0 ? materials[0] : null; }
+			get {
+				if (owner != this && materials.Length > 0) {
+					materials = (Material[])materials.Clone();
+					materials[0] = (Material)materials[0].Copy();
+					owner = this;
+				}
+				return materials.Length > 0 ? materials[0] : null;
+			}
 			set { materials = new Material[] { value }; }
 		}
 	}
