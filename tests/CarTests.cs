@@ -91,6 +91,45 @@ public class CarTests
 	}
 
 	[Fact]
+	public void EngineSoundFollowsRevsAndThrottleAndSkidSoundFollowsSlip()
+	{
+		AudioSource engine = car.GetComponent<AudioSource>();
+		MicroCarAudio sound = car.GetComponent<MicroCarAudio>();
+		Scene.Frames(1);
+		Assert.Equal(0.5f, engine.pitch, 3);
+		Assert.Equal(0, sound.skidSource.volume);
+		car.rigidbody.velocity = new Vector3(0, 0, 2);
+		Host.axes["Vertical"] = 1;
+		Scene.Collider(car, 2).isGrounded = true;
+		Scene.Collider(car, 2).groundHit.forwardSlip = 0.6f;
+		Scene.Frames(20);
+		Assert.True(engine.pitch > 0.5f);
+		Assert.Equal(1, engine.volume, 3);
+		Assert.Equal(0.6f, sound.skidSource.volume, 3);
+	}
+
+	[Fact]
+	public void AiSteersToItsPathPointsInTurnLoopsAndBacksOffWhatItsRaysHit()
+	{
+		CarUserControl ai = car.GetComponent<CarUserControl>();
+		ai.isAICar = true;
+		ai.aiCarPath = new[] { new Vector3(20, 1, 20), new Vector3(-20, 1, 40) };
+		Scene.Frames(10);
+		Assert.True(cc.CurrentSteerAngle > 0);
+		car.transform.position = new Vector3(18, 0, 18);
+		Scene.Frames(10);
+		Assert.True(cc.CurrentSteerAngle < 0);
+		car.transform.position = new Vector3(-18, 0, 38);
+		Scene.Frames(20);
+		Assert.True(cc.CurrentSteerAngle > 0);
+		Assert.True(Scene.Collider(car, 2).motorTorque > 0);
+		GameObject.CreatePrimitive(PrimitiveType.Cube).transform.position = car.transform.position + new Vector3(0, 1, 2);
+		car.rigidbody.velocity = new Vector3(0, 0, 5);
+		Scene.Frames(20);
+		Assert.True(Scene.Collider(car, 2).brakeTorque > 0);
+	}
+
+	[Fact]
 	public void SixWheeledCarGivesEachBackWheelItsOwnModel()
 	{
 		string data = Scene.CopyData();

@@ -134,6 +134,24 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void DroppedTriggerReturnsTheCarToItsLastGroundASecondLater()
+	{
+		StartRace();
+		Scene.Collider(player, 0).isGrounded = true;
+		player.transform.position = new Vector3(0, 1, 14);
+		Scene.Frames(1);
+		Scene.Collider(player, 0).isGrounded = false;
+		player.transform.position = new Vector3(0, -5, 40);
+		GameObject drop = new GameObject("Drop", typeof(BoxCollider));
+		drop.tag = "Dropped";
+		player.SendMessage("OnTriggerEnter", drop.GetComponent<Collider>());
+		Scene.Frames(45);
+		Scene.Near(new Vector3(0, -5, 40), player.transform.position);
+		Scene.Frames(10);
+		Scene.Near(new Vector3(0, 1, 14), player.transform.position);
+	}
+
+	[Fact]
 	public void PickupsCountAfterTheCountdownOnly()
 	{
 		player = Scene.Race();
