@@ -53,7 +53,7 @@ public class RaceManager : MonoBehaviour {
 			return;
 		}
 		for (int i = 0; i < NumberOfCars; i++) {
-			if (raceComplte(i) || !vehicleTransforms[i]) {
+			if (raceComplte(i)) {
 				continue;
 			}
 			if (Vector3.Distance(vehicleTransforms[i].position, GetCheckpointLocation(i, 0)) < checkpointReach) {

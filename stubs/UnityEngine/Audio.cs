@@ -11,11 +11,8 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1, pitch = 1, minDistance = 1, maxDistance = 500;
-		public bool isPlaying;
-
 		public void Play()
 		{
-			isPlaying = true;
 			Host.sounds.Add(name + ": " + (clip == null ? "nothing" : clip.name));
 		}
 
@@ -27,12 +24,11 @@ namespace UnityEngine
 	{
 		public bool isDone = true;
 		public AudioClip audioClip;
-		public byte[] bytes;
 
 		public WWW(string url)
 		{
 			string path = url.StartsWith("file://") ? url.Substring(7) : url;
-			bytes = File.ReadAllBytes(path);
+			File.ReadAllBytes(path);
 			audioClip = new AudioClip { name = Path.GetFileNameWithoutExtension(path) };
 		}
 	}

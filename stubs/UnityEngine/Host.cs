@@ -110,7 +110,7 @@ namespace UnityEngine
 			Component[] fresh;
 			while ((fresh = Live().Where(c => !c.started).ToArray()).Length > 0) {
 				foreach (Component c in fresh) {
-					if (c.started || !Alive(c))
+					if (!Alive(c))
 						continue;
 					c.started = true;
 					IEnumerator routine = Call(c, "Start") as IEnumerator;

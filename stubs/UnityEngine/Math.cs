@@ -159,12 +159,6 @@ namespace UnityEngine
 			}
 			return q;
 		}
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w);
-			return (float)(Math.Acos(Math.Min(d, 1)) * 2 * 180 / Math.PI);
-		}
 	}
 
 	public struct Color
@@ -211,7 +205,6 @@ namespace UnityEngine
 		public static float InverseLerp(float a, float b, float v) { return a == b ? 0 : Clamp01((v - a) / (b - a)); }
 		public static int RoundToInt(float v) { return (int)Math.Round(v, MidpointRounding.ToEven); }
 		public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }
-		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
 		public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
 
 		public static float MoveTowards(float current, float target, float maxDelta)

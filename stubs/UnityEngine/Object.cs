@@ -224,7 +224,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 	}
 
 	public class Behaviour : Component

@@ -21,22 +21,18 @@ namespace UnityEngine
 				if (!g.activeInHierarchy)
 					continue;
 				foreach (BoxCollider box in g.components.OfType<BoxCollider>().ToArray()) {
-					if (!box.enabled || box.destroyed)
-						continue;
+					// The ray in the box's own space, where the box is centred and axis-aligned.
 					Vector3 o = g.transform.InverseTransformPoint(origin) - box.center;
 					Vector3 dl = g.transform.InverseTransformPoint(origin + d) - box.center - o;
+					float[] start = { o.x, o.y, o.z }, step = { dl.x, dl.y, dl.z }, half = { box.size.x / 2, box.size.y / 2, box.size.z / 2 };
 					float near = float.NegativeInfinity, far = float.PositiveInfinity;
 					bool missed = false;
 					for (int axis = 0; axis < 3; axis++) {
-						float oa = axis == 0 ? o.x : axis == 1 ? o.y : o.z;
-						float da = axis == 0 ? dl.x : axis == 1 ? dl.y : dl.z;
-						float half = (axis == 0 ? box.size.x : axis == 1 ? box.size.y : box.size.z) / 2;
-						if (Math.Abs(da) < 1e-9f) {
-							if (Math.Abs(oa) > half)
-								missed = true;
+						if (Math.Abs(step[axis]) < 1e-9f) {
+							missed |= Math.Abs(start[axis]) > half[axis];
 							continue;
 						}
-						float t1 = (-half - oa) / da, t2 = (half - oa) / da;
+						float t1 = (-half[axis] - start[axis]) / step[axis], t2 = (half[axis] - start[axis]) / step[axis];
 						near = Math.Max(near, Math.Min(t1, t2));
 						far = Math.Min(far, Math.Max(t1, t2));
 					}
@@ -72,7 +68,6 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		public bool isTrigger;
 		public PhysicMaterial material, sharedMaterial;
 	}

@@ -80,7 +80,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material[] materials = new Material[0];
 
 		Renderer owner;
