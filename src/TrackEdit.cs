@@ -125,10 +125,13 @@ public class TrackEdit : MonoBehaviour {
 
         if (GUI.Button(new Rect(2, Screen.height - 20, 64, 18), "Export")) {
             var assigend = TrackUID.ToString();
+            // Parsed at export time, before the folder is made; non-numeric text throws. With
+            // 0.25, every fourth piece gets a pickup.
+            var powerupChance = Convert.ToSingle(pc);
 
             // The folder name comes from TrackUID, set once in Start, so only the first Export in
-            // a session writes anything.
-            if (!Directory.Exists(Globals.dataPath + "/levels/" + assigend)) {
+            // a session writes anything. The start positions need two placed pieces.
+            if (placedMdoels.Count > 1 && !Directory.Exists(Globals.dataPath + "/levels/" + assigend)) {
                 var folder = Globals.dataPath + "/levels/" + assigend + "/";
                 Directory.CreateDirectory(folder);
 
@@ -138,9 +141,6 @@ public class TrackEdit : MonoBehaviour {
 
                 var ind = 0;
                 float a = 0;
-                // Parsed at export time; non-numeric text throws. With 0.25, every fourth piece
-                // gets a pickup.
-                var powerupChance = Convert.ToSingle(pc);
                 var pt = 0;
                 string[] IDs =
                 {
@@ -221,7 +221,7 @@ public class TrackEdit : MonoBehaviour {
 
                 var trackInfo = "track_name=" + trackName + "\ntrack_description=User-generated Micro Car Racing level";
 
-                // Reads pieces 0 and 1, so at least two placed pieces are required.
+                // Reads pieces 0 and 1, which the check above makes sure of.
                 var startPositions =
                     Quaternion.FromToRotation(placedMdoels[0].transform.position, placedMdoels[1].transform.position).eulerAngles.y;
                 startPositions += 90;

@@ -109,6 +109,22 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void ExportMakesNoFolderWithOnePieceOrAChanceThatIsNoNumber()
+	{
+		Key(KeyCode.Return);
+		Click(10, 590);
+		Assert.Single(Directory.GetDirectories(data + "/levels"));
+		Key(KeyCode.UpArrow);
+		Key(KeyCode.Return);
+		Click(10, 570, "often");
+		Click(10, 590);
+		Assert.Single(Directory.GetDirectories(data + "/levels"));
+		Click(10, 570, "0.5");
+		Click(10, 590);
+		Assert.Single(Directory.GetDirectories(data + "/levels"), d => File.Exists(d + "/startpositions.txt") && !d.EndsWith("level1"));
+	}
+
+	[Fact]
 	public void MainMenuNeedsASecondClickWithinASecond()
 	{
 		Click(160, 590);
