@@ -21,7 +21,7 @@ public class VehicleDebugInit : MonoBehaviour {
             // Removes the overlay cube's own collider so it does not touch the car's colliders.
             Destroy(cub.GetComponent<BoxCollider>());
             cub.transform.parent = car.transform;
-            cub.transform.position = new Vector3(box.center.x - box.size.x, box.center.y - box.size.y, box.center.z - box.size.z);
+            cub.transform.position = box.transform.TransformPoint(box.center);
             // Twice the collider size, e.g. size (1, 0.5, 2) gives scale (2, 1, 4).
             cub.transform.localScale = new Vector3(box.size.x * 2, box.size.y * 2, box.size.z * 2);
         }

@@ -37,6 +37,7 @@ public class JobTests : IDisposable
 		Assert.True(car.rigidbody.isKinematic);
 		GameObject cube = car.GetComponentsInChildren<Transform>().Single(t => t.name == "Cube").gameObject;
 		Scene.Near(new Vector3(3.2f, 2, 7.2f), cube.transform.localScale);
+		Scene.Near(new Vector3(0, 3, 0), cube.transform.position);
 		Assert.Null(cube.GetComponent<BoxCollider>());
 		Key(KeyCode.LeftArrow);
 		Assert.Equal(10, Vector3.Distance(cam.transform.position, car.transform.position), 3);
