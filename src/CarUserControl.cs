@@ -45,12 +45,13 @@ public class CarUserControl : MonoBehaviour {
 		      h = -1.0f;
 		      v = 0.75f;
 		    }
-		    if (Physics.Raycast(origin, leftCastDir, 3.0f)) {
+		    // A wall further off turns gently, unless a near ray above already saw it.
+		    if (v == 1.0f && Physics.Raycast(origin, leftCastDir, 3.0f)) {
 		      Debug.DrawRay (origin, leftCastDir * 2, Color.blue);
 		      h = 0.5f;
 		      v = 1.0f;
 		    }
-		    if (Physics.Raycast(origin, rightCastDir, 3.0f)) {
+		    if (v == 1.0f && Physics.Raycast(origin, rightCastDir, 3.0f)) {
 		      Debug.DrawRay (origin, rightCastDir * 2, Color.blue);
 		      h = -0.5f;
 		      v = 1.0f;

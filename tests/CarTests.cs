@@ -123,6 +123,10 @@ public class CarTests
 		Scene.Frames(20);
 		Assert.True(cc.CurrentSteerAngle > 0);
 		Assert.True(Scene.Collider(car, 2).motorTorque > 0);
+		GameObject.CreatePrimitive(PrimitiveType.Cube).transform.position = car.transform.position + new Vector3(-1.2f, 1, 1.2f);
+		Scene.Frames(20);
+		Assert.Equal(cc.maxSteerAngle, cc.CurrentSteerAngle, 2);
+		Assert.Equal(0.75f * cc.maxTorque, Scene.Collider(car, 2).motorTorque, 2);
 		GameObject.CreatePrimitive(PrimitiveType.Cube).transform.position = car.transform.position + new Vector3(0, 1, 2);
 		car.rigidbody.velocity = new Vector3(0, 0, 5);
 		Scene.Frames(20);
