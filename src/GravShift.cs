@@ -3,7 +3,8 @@ using System;
 using Random = UnityEngine.Random;
 
 /// <summary>
-/// Randomises world gravity every frame around the value present at Start.
+/// Randomises world gravity every frame around the value present at Start, and puts that value
+/// back when it goes with its scene.
 /// </summary>
 public class GravShift : MonoBehaviour {
 
@@ -27,6 +28,12 @@ public class GravShift : MonoBehaviour {
 			float y = Random.Range (this.initialGravity.y - 2, this.initialGravity.y + 2);
 			float z = Random.Range (this.initialGravity.z - 45, this.initialGravity.z + 45);
 			Physics.gravity = new Vector3 (x, y, z);
+		}
+	}
+
+	void OnDestroy () {
+		if (this.ready) {
+			Physics.gravity = this.initialGravity;
 		}
 	}
 }

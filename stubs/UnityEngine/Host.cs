@@ -70,7 +70,7 @@ namespace UnityEngine
 			return objects.ToArray().SelectMany(g => g.components.ToArray()).Where(Alive).ToArray();
 		}
 
-		// Start of new components, FixedUpdate, Update, coroutines, OnGUI, then destroys.
+		// Start of new components, FixedUpdate, Update, coroutines, OnGUI, then destroys (OnDestroy).
 		public static void Frame()
 		{
 			frameCount++;
@@ -132,6 +132,7 @@ namespace UnityEngine
 			GameObject g = o as GameObject;
 			if (g == null) {
 				Component c = (Component)o;
+				Call(c, "OnDestroy");
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 				return;
@@ -140,8 +141,10 @@ namespace UnityEngine
 				g.transform.parent.children.Remove(g.transform);
 			foreach (Transform child in g.transform.children.ToArray())
 				Remove(child.gameObject);
-			foreach (Component c in g.components)
+			foreach (Component c in g.components) {
+				Call(c, "OnDestroy");
 				c.destroyed = true;
+			}
 			g.destroyed = true;
 			g.inScene = false;
 			objects.Remove(g);
