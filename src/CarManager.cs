@@ -200,7 +200,7 @@ public class CarManager : MonoBehaviour
 	void Update ()
 	{
 		// Time accumulates only while down is set, so the car is righted after it stays airborne
-		// and nearly still for over a second.
+		// and nearly still for over a second; touching the ground clears it.
 		if (down)
 			downTime += Time.deltaTime;
 		if (!FrontLeft.isGrounded) 
@@ -231,8 +231,8 @@ public class CarManager : MonoBehaviour
 				transform.position = RaceManager.GetCheckpointLocation(0, -1);
 				// Faces from the checkpoint at index 0 toward the one at -1, then turns half a
 				// circle.
-				transform.rotation = Quaternion.FromToRotation (RaceManager.GetCheckpointLocation (0, 0),
-				                                                RaceManager.GetCheckpointLocation (0, -1));
+				transform.rotation = Quaternion.LookRotation (RaceManager.GetCheckpointLocation (0, -1)
+				                                              - RaceManager.GetCheckpointLocation (0, 0));
 				transform.Rotate (new Vector3 (0, 180, 0));
 				
 			} 
@@ -261,6 +261,8 @@ public class CarManager : MonoBehaviour
 			// Last grounded position, used by Fell to put the car back.
 			curPos = transform.position;
 			gotPos = true;
+			down = false;
+			downTime = 0.0f;
 		}
 	}
 	

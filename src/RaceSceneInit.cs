@@ -44,9 +44,9 @@ public class RaceSceneInit : MonoBehaviour {
 		        Vector3[] startPos = Globals.GetTrackStartPositions(Globals.track);
 		        float[] startRot = Globals.GetTrackStartRotations(Globals.track);
 		        InitializeLight();
-		        // x picks the start slot and becomes the PhotonView ID, so the player list order
-		        // sets the grid. The track needs at least as many start positions as there are
-		        // players.
+		        // x picks the start slot and x+1 becomes the PhotonView ID (0 is no ID), so the
+		        // player list order sets the grid. The track needs at least as many start positions
+		        // as there are players.
 		        int x=0;
 		        foreach(PhotonPlayer p in PhotonNetwork.playerList){
 		            GameObject current = Globals.LoadVehicle(
@@ -67,7 +67,7 @@ public class RaceSceneInit : MonoBehaviour {
 		            }
 		            current.AddComponent<PhotonView>();
 	            	current.AddComponent<MCR_NETWORKCAR>();
-		            current.GetComponent<PhotonView>().viewID = x;
+		            current.GetComponent<PhotonView>().viewID = x + 1;
 		            current.GetComponent<PhotonView>().observed = 
 		                current.GetComponent<MCR_NETWORKCAR>();
 		            x++;
@@ -170,6 +170,7 @@ public class RaceSceneInit : MonoBehaviour {
 		          AudioSource temp = gob3.GetComponent<AudioSource>();
 		          temp.maxDistance = 30.0f;
 		          temp.minDistance = 25.0f;
+		          gob3.transform.parent = ai.transform;
 		          ai.GetComponent<CarManager>().collisionSource = temp;
 		          ai.GetComponent<CarManager>().cashSource = temp;
 		          ai.GetComponent<CarManager>().healthSource = temp;

@@ -29,7 +29,7 @@ public class MultiplayerTests
 		for (int i = 0; i < 2; i++) {
 			Scene.Near(slots[i], cars[i].transform.position);
 			PhotonView view = cars[i].GetComponent<PhotonView>();
-			Assert.Equal(i, view.viewID);
+			Assert.Equal(i + 1, view.viewID);
 			Assert.Same(cars[i].GetComponent<MCR_NETWORKCAR>(), view.observed);
 		}
 		Assert.Null(cars[0].GetComponent<CarUserControl>());

@@ -68,6 +68,9 @@ public class RaceTests
 		}
 		Assert.True(Scene.Collider(player, 2).motorTorque > 0);
 		Assert.False(RaceManager.isReady);
+		Object.Destroy(Camera.main.gameObject);
+		Scene.Frames(1);
+		Assert.Equal(start, Physics.gravity);
 	}
 
 	[Fact]
@@ -124,13 +127,14 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void FallenCarComesBackAtItsLastCheckpoint()
+	public void FallenCarComesBackAtItsLastCheckpointFacingTheNext()
 	{
 		StartRace();
 		Drive(0, 2);
 		player.transform.position = new Vector3(5, -30, 5);
 		Scene.Frames(1);
 		Scene.Near(RaceManager.CheckpointLocations[1], player.transform.position);
+		Scene.Near(new Vector3(0, 0, -1), player.transform.forward);
 	}
 
 	[Fact]
