@@ -396,13 +396,13 @@ public class Globals : MonoBehaviour
 				wheelHitBL2.transform.position = Vector3FromString(j);
 				blWheel2.transform.parent = _parent.transform;
 				blWheel2.transform.position = wheelHitBL2.transform.position;
-				blWheel2.transform.localScale = new Vector3(-1, 1, -1);
 			}
 			if(wLine.StartsWith("br2_wheelhub=")){
 				wheelHitBR2.transform.parent = _parent.transform;
 				wheelHitBR2.AddComponent<WheelCollider>();
 				wheel2exists = true;
 				brWheel2.transform.parent = _parent.transform;
+				brWheel2.transform.localScale = new Vector3(-1, 1, -1);
 				wheelHitBR2.transform.position = Vector3FromString(j);
 				brWheel2.transform.position = wheelHitBR2.transform.position;
 			}
@@ -603,10 +603,10 @@ public class Globals : MonoBehaviour
 		trackProgress = 40;
 		string[] boundariesArray = File.ReadAllLines (folderPath + "/boundaries.txt");
 		foreach (string line in boundariesArray) {
-			// Boundaries use only the mesh as collision. The loaded model is destroyed once its
-			// sharedMesh has been taken.
-			GameObject meshObject = new GameObject("Bound", typeof(MeshCollider));
 			if(line.Length > 1){
+				// Boundaries use only the mesh as collision. The loaded model is destroyed once its
+				// sharedMesh has been taken.
+				GameObject meshObject = new GameObject("Bound", typeof(MeshCollider));
 				meshObject.transform.parent = bounds.transform;
 				string[] _mco_array_line = line.Split(","[0]);
 				string modName = _mco_array_line[0];

@@ -9,8 +9,8 @@ public class Mudguard : MonoBehaviour {
 	private void Start()
 	{
 		originalRotation = transform.localRotation;
-		// The offset is taken in world space once and is added back unrotated every frame.
-		offset = transform.position - wheel.wheelModel.transform.position;
+		// The offset is taken in the car's space once and is turned with the car every frame.
+		offset = Quaternion.Inverse(wheel.car.transform.rotation) * (transform.position - wheel.wheelModel.transform.position);
 	}
 
 	private void Update ()
@@ -19,6 +19,6 @@ public class Mudguard : MonoBehaviour {
 		transform.localRotation = originalRotation*Quaternion.Euler (0f, wheel.car.CurrentSteerAngle, 0f);
 		// The mudguard is always attached to the position of the front wheel, 
 		// Except for its y position, which is determined by the suspension
-		transform.position = wheel.wheelModel.transform.position + offset;
+		transform.position = wheel.wheelModel.transform.position + wheel.car.transform.rotation * offset;
 	}
 }
