@@ -99,7 +99,7 @@ public class CarManager : MonoBehaviour
 		{
 			// Index 0 is the local player in RaceManager calls; the finish panel appears only once
 			// the race manager is ready.
-			if (RaceManager.isReady && RaceManager.raceComplte (0)) 
+			if (RaceManager.isReady && RaceManager.raceComplete (0)) 
 			{
 				drawFlag = checkFlag;
 

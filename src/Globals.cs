@@ -633,8 +633,8 @@ public class Globals : MonoBehaviour
 				g.GetComponent<BoxCollider>().isTrigger = true;
 				// Each powerup model has a matching models/<name>.txt of key=value lines.
 				// "boundary" sets the trigger size and "rotate=true" adds RotateObject.
-				string[] settinghArr = File.ReadAllLines(dataPath + "/models/" + _mcol_array_itemWpath + ".txt");
-				foreach(string item in settinghArr){
+				string[] settingLines = File.ReadAllLines(dataPath + "/models/" + _mcol_array_itemWpath + ".txt");
+				foreach(string item in settingLines){
 					string k = item.Split("="[0])[0];
 					string val = item.Split("="[0])[1];
 					if(k=="boundary"){

@@ -53,7 +53,7 @@ public class RaceManager : MonoBehaviour {
 			return;
 		}
 		for (int i = 0; i < NumberOfCars; i++) {
-			if (raceComplte(i)) {
+			if (raceComplete(i)) {
 				continue;
 			}
 			if (Vector3.Distance(vehicleTransforms[i].position, GetCheckpointLocation(i, 0)) < checkpointReach) {
@@ -79,7 +79,7 @@ public class RaceManager : MonoBehaviour {
 		}
 	}
 
-	public static bool raceComplte (int car) {
+	public static bool raceComplete (int car) {
 		return finishOrder.Contains(car);
 	}
 
@@ -104,12 +104,12 @@ public class RaceManager : MonoBehaviour {
 	/// their next checkpoint.
 	/// </summary>
 	public static int GetPosition (int car) {
-		if (raceComplte(car)) {
+		if (raceComplete(car)) {
 			return finishOrder.IndexOf(car) + 1;
 		}
 		int position = finishOrder.Count + 1;
 		for (int other = 0; other < NumberOfCars; other++) {
-			if (other != car && !raceComplte(other) && Ahead(other, car)) {
+			if (other != car && !raceComplete(other) && Ahead(other, car)) {
 				position++;
 			}
 		}

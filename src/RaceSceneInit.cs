@@ -21,7 +21,7 @@ public class RaceSceneInit : MonoBehaviour {
 	/// <summary>
 	/// Sets every element to zero. An empty array is left as is, and a null array throws on Length.
 	/// </summary>
-	public static void FillAray(ref int[] atf){
+	public static void FillArray(ref int[] atf){
 	  for(int i=0; i < atf.Length ; i++){
 	    atf[i] = 0;
 	  }
@@ -183,8 +183,8 @@ public class RaceSceneInit : MonoBehaviour {
 		      RaceManager.NumberOfCars = starting.Count;
 		      RaceManager.Init();
 		      RaceManager.vehicleTransforms = starting.ToArray();
-		      FillAray(ref RaceManager.CompletedLaps);
-		      FillAray(ref RaceManager.CheckpointStates);
+		      FillArray(ref RaceManager.CompletedLaps);
+		      FillArray(ref RaceManager.CheckpointStates);
 		      RaceManager.isReady = true;
 		      Screen.showCursor = false;
 		      // RaceManager is added last, after all of its static state has been filled.

@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// placedMdoels, placedPositions and placedModelOffsets are parallel: index i in each describes the
+/// placedModels, placedPositions and placedModelOffsets are parallel: index i in each describes the
 /// same placed piece, so every add and remove must touch all three at the same index.
 /// </summary>
 public class TrackEdit : MonoBehaviour {
@@ -16,7 +16,7 @@ public class TrackEdit : MonoBehaviour {
 
     private readonly List<Vector3> boundOffsets = new List<Vector3>();
 
-    private readonly List<GameObject> placedMdoels = new List<GameObject>();
+    private readonly List<GameObject> placedModels = new List<GameObject>();
 
     private readonly List<int> placedModelOffsets = new List<int>();
 
@@ -124,15 +124,15 @@ public class TrackEdit : MonoBehaviour {
         pc = GUI.TextField(new Rect(2, Screen.height - 42, 220, 22), pc);
 
         if (GUI.Button(new Rect(2, Screen.height - 20, 64, 18), "Export")) {
-            var assigend = TrackUID.ToString();
+            var assigned = TrackUID.ToString();
             // Parsed at export time, before the folder is made; non-numeric text throws. With
             // 0.25, every fourth piece gets a pickup.
             var powerupChance = Convert.ToSingle(pc);
 
             // The folder name comes from TrackUID, set once in Start, so only the first Export in
             // a session writes anything. The start positions need two placed pieces.
-            if (placedMdoels.Count > 1 && !Directory.Exists(Globals.dataPath + "/levels/" + assigend)) {
-                var folder = Globals.dataPath + "/levels/" + assigend + "/";
+            if (placedModels.Count > 1 && !Directory.Exists(Globals.dataPath + "/levels/" + assigned)) {
+                var folder = Globals.dataPath + "/levels/" + assigned + "/";
                 Directory.CreateDirectory(folder);
 
                 var levelFileContents = string.Empty;
@@ -151,7 +151,7 @@ public class TrackEdit : MonoBehaviour {
 
                 var aiWPs = string.Empty;
 
-                foreach (var md in placedMdoels) {
+                foreach (var md in placedModels) {
                     var pos = md.transform.position;
                     var rot = md.transform.eulerAngles;
                     var scale = md.transform.localScale;
@@ -211,11 +211,11 @@ public class TrackEdit : MonoBehaviour {
                 // Copies each piece and boundary model once. The texture is optional.
                 foreach (var mdl in includedModelNames) {
                     File.Copy(
-                        Globals.dataPath + "/editor/models/" + mdl + ".tml", Globals.dataPath + "/levels/" + assigend + "/" + mdl + ".tml");
+                        Globals.dataPath + "/editor/models/" + mdl + ".tml", Globals.dataPath + "/levels/" + assigned + "/" + mdl + ".tml");
 
                     if (File.Exists(Globals.dataPath + "/editor/models/" + mdl + ".tga")) {
                         File.Copy(
-                            Globals.dataPath + "/editor/models/" + mdl + ".tga", Globals.dataPath + "/levels/" + assigend + "/" + mdl + ".tga");
+                            Globals.dataPath + "/editor/models/" + mdl + ".tga", Globals.dataPath + "/levels/" + assigned + "/" + mdl + ".tga");
                     }
                 }
 
@@ -223,25 +223,25 @@ public class TrackEdit : MonoBehaviour {
 
                 // Reads pieces 0 and 1, which the check above makes sure of.
                 var startPositions =
-                    Quaternion.FromToRotation(placedMdoels[0].transform.position, placedMdoels[1].transform.position).eulerAngles.y;
+                    Quaternion.FromToRotation(placedModels[0].transform.position, placedModels[1].transform.position).eulerAngles.y;
                 startPositions += 90;
 
-                var spf = string.Empty + placedMdoels[1].transform.position.x + "," + placedMdoels[1].transform.position.y + "," + placedMdoels[1].transform.position.z + "," + startPositions;
+                var spf = string.Empty + placedModels[1].transform.position.x + "," + placedModels[1].transform.position.y + "," + placedModels[1].transform.position.z + "," + startPositions;
 
                 if (genAI) {
                     trackInfo += "\nraces=circuit0";
 
                     var raceContents = "type=circuit\nname=Base Circuit\nlaps=4\ncheckpoints=checkpoints1\nai=truck,checkpoints1,1\nreward=0";
 
-                    var raceFolder = Globals.dataPath + "/levels/" + assigend + "/races/";
+                    var raceFolder = Globals.dataPath + "/levels/" + assigned + "/races/";
 
                     Directory.CreateDirectory(raceFolder);
 
                     File.WriteAllText(raceFolder + "circuit0.txt", raceContents);
                     File.WriteAllText(raceFolder + "checkpoints1.txt", aiWPs);
 
-                    spf += "\n" + placedMdoels[0].transform.position.x + "," + placedMdoels[0].transform.position.y + ","
-                        + placedMdoels[0].transform.position.z + "," + startPositions;
+                    spf += "\n" + placedModels[0].transform.position.x + "," + placedModels[0].transform.position.y + ","
+                        + placedModels[0].transform.position.z + "," + startPositions;
                 }
 
                 File.WriteAllText(folder + "track.txt", levelFileContents);
@@ -345,8 +345,8 @@ public class TrackEdit : MonoBehaviour {
 
             placedPositions.RemoveAt(ind);
 
-            var md = placedMdoels[ind];
-            placedMdoels.RemoveAt(ind);
+            var md = placedModels[ind];
+            placedModels.RemoveAt(ind);
             placedModelOffsets.RemoveAt(ind);
             Destroy(md);
         }
@@ -359,7 +359,7 @@ public class TrackEdit : MonoBehaviour {
                 // The copy keeps the cursor's current position, rotation and scale.
                 var newInst = (GameObject)Instantiate(currentTrackObject);
                 placedPositions.Add(newInst.transform.position);
-                placedMdoels.Add(newInst);
+                placedModels.Add(newInst);
                 placedModelOffsets.Add(cModel);
 
                 // Instantiate appends "(Clone)"; export uses this name as the model file name.

@@ -5,7 +5,7 @@ public class VehicleDebugInit : MonoBehaviour {
 
     // Use this for initialization
     private void Start() {
-        Debug.Log("Loading vehilce " + Globals.vehicle);
+        Debug.Log("Loading vehicle " + Globals.vehicle);
         var shadow = Globals.LoadVehicle(Globals.vehicle, false);
 
         car = shadow;

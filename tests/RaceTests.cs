@@ -85,7 +85,7 @@ public class RaceTests
 		Assert.True(Drawn("3/3"));
 		Drive(1, 12);
 		Drive(0, 4);
-		Assert.True(RaceManager.raceComplte(0));
+		Assert.True(RaceManager.raceComplete(0));
 		Assert.Equal(2, RaceManager.playerFinishPos);
 		Assert.Equal(2, RaceManager.GetPosition(0));
 		Assert.Equal("1. Car 1\n2. You\n", RaceManager.racersFinishedAsString);
