@@ -4,7 +4,7 @@ using System;
 using System.Threading;
 using System.Collections.Generic;
 
-//add track, vehicle and other な Statics and Utility functions here.
+//add track, vehicle and other Statics and Utility functions here.
 public class Globals : MonoBehaviour
 {
 	public static bool gravshift = false;
@@ -48,11 +48,10 @@ public class Globals : MonoBehaviour
 	/// </summary>
 	public static Vector3 Vector3FromStringReal (string settings) {
 		string[] arr = settings.Split (',');
-		float x2 = Convert.ToSingle(arr[0]);
-		float y2 = Convert.ToSingle(arr[1]);
-		float z2 = Convert.ToSingle(arr[2]);
-		Vector3 finalV = new Vector3(x2, y2, z2);
-		return finalV;
+		float x = Convert.ToSingle(arr[0]);
+		float y = Convert.ToSingle(arr[1]);
+		float z = Convert.ToSingle(arr[2]);
+		return new Vector3(x, y, z);
 	}
 
 	/// <summary>
@@ -62,11 +61,10 @@ public class Globals : MonoBehaviour
 	/// </summary>
 	public static Vector3 Vector3FromString (string settings) {
 		string[] arr = settings.Split (',');
-		float x2 = Convert.ToSingle(arr[0]);
-		float y2 = Convert.ToSingle(arr[1]);
-		float z2 = Convert.ToSingle(arr[2]);
-		Vector3 finalV = new Vector3 (x2, y2 + 1, z2);
-		return finalV;
+		float x = Convert.ToSingle(arr[0]);
+		float y = Convert.ToSingle(arr[1]);
+		float z = Convert.ToSingle(arr[2]);
+		return new Vector3 (x, y + 1, z);
 	}
 	
 	/// <summary>
@@ -91,12 +89,12 @@ public class Globals : MonoBehaviour
 	/// Places one unnamed cube per point, named PathDebug1, PathDebug2 and so on, in path order.
 	/// </summary>
 	public static void DebugVec3Path(Vector3[] path){
-		int i2 = 1;
+		int i = 1;
 		foreach(Vector3 item in path){
 			GameObject newObj = GameObject.CreatePrimitive(PrimitiveType.Cube);
-			newObj.name = "PathDebug"+i2;
+			newObj.name = "PathDebug"+i;
 			newObj.transform.position = item;
-			i2++;
+			i++;
 		}
 	}
 	
@@ -107,10 +105,10 @@ public class Globals : MonoBehaviour
 	public static Vector3 GetTrackLight(string trackname, string tod){
 		string[] lines = File.ReadAllLines(dataPath+"/levels/"+trackname+"/light.txt");
 		foreach (string line in lines){
-			string k0 = line.Split("="[0])[0];
-			string k1 = line.Split("="[0])[1];
-			if(k0 == tod){
-				return Vector3FromStringReal(k1);
+			string key = line.Split("="[0])[0];
+			string value = line.Split("="[0])[1];
+			if(key == tod){
+				return Vector3FromStringReal(value);
 			}
 		}
 		return Vector3.zero;
@@ -166,8 +164,7 @@ public class Globals : MonoBehaviour
 		Debug.Log("Loading from " + fullpath);
 		while (!www.isDone)
 			Thread.Sleep(1);
-		AudioClip clip2 = www.audioClip;
-		return clip2;
+		return www.audioClip;
 	}
 
 	public static Vector3[] pathFromFile(string file){
@@ -189,11 +186,10 @@ public class Globals : MonoBehaviour
 		wc.mass = Convert.ToSingle (arr [0]);
 		wc.radius = Convert.ToSingle (arr [1]);
 		wc.suspensionDistance = Convert.ToSingle (arr [2]);
-		float x2 = Convert.ToSingle(arr[3]);
-		float y2 = Convert.ToSingle(arr[4]);
-		float z2 = Convert.ToSingle(arr[5]);
-		Vector3 V3 = new Vector3(x2, y2, z2);
-		wc.center = V3;
+		float x = Convert.ToSingle(arr[3]);
+		float y = Convert.ToSingle(arr[4]);
+		float z = Convert.ToSingle(arr[5]);
+		wc.center = new Vector3(x, y, z);
 		// JointSpring and WheelFrictionCurve are structs, so they are filled as locals and
 		// assigned whole. Changing fields through the collider's property would not stick.
 		JointSpring js = new JointSpring ();
@@ -223,18 +219,18 @@ public class Globals : MonoBehaviour
 	/// </summary>
 	public static void SetupTransformFromString (string transformString, ref Transform t) {
 		string[] arr = transformString.Split("," [0]);
-		float x2 = Convert.ToSingle(arr[1]);
-		float y2 = Convert.ToSingle(arr[2]);
-		float z2 = Convert.ToSingle(arr[3]);
-		float x3 = Convert.ToSingle(arr[4]);
-		float y3 = Convert.ToSingle(arr[5]);
-		float z3 = Convert.ToSingle(arr[6]);
-		float x4 = Convert.ToSingle(arr[7]);
-		float y4 = Convert.ToSingle(arr[8]);
-		float z4 = Convert.ToSingle(arr[9]);
-		t.position = new Vector3(x2, y2, z2);
-		t.rotation = Quaternion.Euler(x3, y3, z3);
-		t.localScale = new Vector3(x4, y4, z4);
+		float x = Convert.ToSingle(arr[1]);
+		float y = Convert.ToSingle(arr[2]);
+		float z = Convert.ToSingle(arr[3]);
+		float rotX = Convert.ToSingle(arr[4]);
+		float rotY = Convert.ToSingle(arr[5]);
+		float rotZ = Convert.ToSingle(arr[6]);
+		float scaleX = Convert.ToSingle(arr[7]);
+		float scaleY = Convert.ToSingle(arr[8]);
+		float scaleZ = Convert.ToSingle(arr[9]);
+		t.position = new Vector3(x, y, z);
+		t.rotation = Quaternion.Euler(rotX, rotY, rotZ);
+		t.localScale = new Vector3(scaleX, scaleY, scaleZ);
 	}
 
 	/// <summary>
@@ -243,10 +239,9 @@ public class Globals : MonoBehaviour
 	/// throws and leaves the partly built objects in the scene.
 	/// </summary>
 	public static GameObject LoadVehicle(string vehicleName, bool ai = false){
-		string vn = vehicleName;
 		string path = dataPath + "/vehicles/" + vehicleName;
-		GameObject _parent = new GameObject (vn);
-		GameObject _model = tmdl_load.LoadTML (path + "/"+vn+".tml", false, true);
+		GameObject _parent = new GameObject (vehicleName);
+		GameObject _model = tmdl_load.LoadTML (path + "/"+vehicleName+".tml", false, true);
 		GameObject _wheelModel = tmdl_load.LoadTML (path + "/wheel.tml", false, true);
 		// The car stays inactive while components are added and configured. It is switched on only
 		// after wheels, controller and audio exist.
@@ -288,10 +283,10 @@ public class Globals : MonoBehaviour
 		// Advanced settings are replaced before parsing, so the advanced keys below write into
 		// this new instance.
 		_carController.advanced = new CarController.Advanced ();
-		string[] iLines0 = File.ReadAllLines (path + "/parameters.txt");
+		string[] paramLines = File.ReadAllLines (path + "/parameters.txt");
 		// Each line is "key=value". Unknown keys are ignored. A repeated key keeps its last value.
 		// A line without '=' throws.
-		foreach (string line in iLines0) {
+		foreach (string line in paramLines) {
 			string _val = line.Split("="[0])[1];
 			string _key = line.Split("="[0])[0];
 			if(_key == "mass"){
@@ -386,14 +381,14 @@ public class Globals : MonoBehaviour
 		foreach (string wLine in wLines) {
 			// Everything after the first '=' up to the next '=' is the value. Every wheels.txt
 			// line must contain '='.
-			string j = wLine.Split("="[0])[1];
+			string value = wLine.Split("="[0])[1];
 			// Second rear hubs are optional. Any bl2 or br2 line sets wheel2exists, and the unused
 			// objects are destroyed after the loop.
 			if(wLine.StartsWith("bl2_wheelhub=")){
 				wheelHitBL2.transform.parent = _parent.transform;
 				wheel2exists = true;
 				wheelHitBL2.AddComponent<WheelCollider>();
-				wheelHitBL2.transform.position = Vector3FromString(j);
+				wheelHitBL2.transform.position = Vector3FromString(value);
 				blWheel2.transform.parent = _parent.transform;
 				blWheel2.transform.position = wheelHitBL2.transform.position;
 			}
@@ -403,35 +398,35 @@ public class Globals : MonoBehaviour
 				wheel2exists = true;
 				brWheel2.transform.parent = _parent.transform;
 				brWheel2.transform.localScale = new Vector3(-1, 1, -1);
-				wheelHitBR2.transform.position = Vector3FromString(j);
+				wheelHitBR2.transform.position = Vector3FromString(value);
 				brWheel2.transform.position = wheelHitBR2.transform.position;
 			}
 			if(wLine.StartsWith("fl_wheelhub=")){
-				wheelHitFL.transform.position = Vector3FromString(j);
+				wheelHitFL.transform.position = Vector3FromString(value);
 				_wheelModel.transform.position = wheelHitFL.transform.position;
 			}
 			if(wLine.StartsWith("fr_wheelhub=")){
-				wheelHitFR.transform.position = Vector3FromString(j);
+				wheelHitFR.transform.position = Vector3FromString(value);
 				flWheel.transform.position = wheelHitFR.transform.position;
 			}
 			if(wLine.StartsWith("fr_wheelhub=")){
-				wheelHitFR.transform.position = Vector3FromString(j);
+				wheelHitFR.transform.position = Vector3FromString(value);
 				flWheel.transform.position = wheelHitFR.transform.position;
 			}
 			if(wLine.StartsWith("bl_wheelhub=")){
-				wheelHitBL.transform.position = Vector3FromString(j);
+				wheelHitBL.transform.position = Vector3FromString(value);
 				blWheel.transform.position = wheelHitBL.transform.position;
 			}
 			if(wLine.StartsWith("br_wheelhub=")){
-				wheelHitBR.transform.position = Vector3FromString(j);
+				wheelHitBR.transform.position = Vector3FromString(value);
 				brWheel.transform.position = wheelHitBR.transform.position;
 			}
 			// StartsWith without '=' also matches longer keys that share this prefix.
 			if(wLine.StartsWith("fl_parameters")){
 				WheelCollider wc = wheelHitFL.GetComponent<WheelCollider>();
-				WheelColliderFromString(j, ref wc);
+				WheelColliderFromString(value, ref wc);
 				wheelHitFL.AddComponent<Wheel>();
-				// Splitting the whole line keeps indices aligned with j, since only field 0
+				// Splitting the whole line keeps indices aligned with value, since only field 0
 				// carries the "key=" prefix. Field 19 is steerable, 20 powered, 21 particleRate
 				// and 22 slideThreshold, so each parameters line needs 23 fields.
 				wheelHitFL.GetComponent<Wheel>().powered = Convert.ToBoolean(wLine.Split(","[0])[20]);
@@ -446,7 +441,7 @@ public class Globals : MonoBehaviour
 			if(wLine.StartsWith("br2_parameters")){
 				wheel2exists = true;
 				WheelCollider wc = wheelHitBR2.GetComponent<WheelCollider>();
-				WheelColliderFromString(j, ref wc);
+				WheelColliderFromString(value, ref wc);
 				wheelHitBR2.AddComponent<Wheel>();
 				wheelHitBR2.GetComponent<Wheel>().powered = Convert.ToBoolean(wLine.Split(","[0])[20]);
 				wheelHitBR2.GetComponent<Wheel>().steerable = Convert.ToBoolean(wLine.Split(","[0])[19]);
@@ -459,7 +454,7 @@ public class Globals : MonoBehaviour
 			if(wLine.StartsWith("bl2_parameters")){
 				wheel2exists = true;
 				WheelCollider wc = wheelHitBL2.GetComponent<WheelCollider>();
-				WheelColliderFromString(j, ref wc);
+				WheelColliderFromString(value, ref wc);
 				wheelHitBL2.AddComponent<Wheel>();
 				wheelHitBL2.GetComponent<Wheel>().powered = Convert.ToBoolean(wLine.Split(","[0])[20]);
 				wheelHitBL2.GetComponent<Wheel>().steerable = Convert.ToBoolean(wLine.Split(","[0])[19]);
@@ -471,7 +466,7 @@ public class Globals : MonoBehaviour
 			}
 			if(wLine.StartsWith("fr_parameters")){
 				WheelCollider wc = wheelHitFR.GetComponent<WheelCollider>();
-				WheelColliderFromString(j, ref wc);
+				WheelColliderFromString(value, ref wc);
 				wheelHitFR.AddComponent<Wheel>();
 				wheelHitFR.GetComponent<Wheel>().powered = Convert.ToBoolean(wLine.Split(","[0])[20]);
 				wheelHitFR.GetComponent<Wheel>().steerable = Convert.ToBoolean(wLine.Split(","[0])[19]);
@@ -483,7 +478,7 @@ public class Globals : MonoBehaviour
 			}
 			if(wLine.StartsWith("bl_parameters")){
 				WheelCollider wc = wheelHitBL.GetComponent<WheelCollider>();
-				WheelColliderFromString(j, ref wc);
+				WheelColliderFromString(value, ref wc);
 				wheelHitBL.AddComponent<Wheel>();
 				wheelHitBL.GetComponent<Wheel>().powered = Convert.ToBoolean(wLine.Split(","[0])[20]);
 				wheelHitBL.GetComponent<Wheel>().steerable = Convert.ToBoolean(wLine.Split(","[0])[19]);
@@ -495,7 +490,7 @@ public class Globals : MonoBehaviour
 			}
 			if(wLine.StartsWith("br_parameters")){
 				WheelCollider wc = wheelHitBR.GetComponent<WheelCollider>();
-				WheelColliderFromString(j, ref wc);
+				WheelColliderFromString(value, ref wc);
 				wheelHitBR.AddComponent<Wheel>();
 				wheelHitBR.GetComponent<Wheel>().powered = Convert.ToBoolean(wLine.Split(","[0])[20]);
 				wheelHitBR.GetComponent<Wheel>().steerable = Convert.ToBoolean(wLine.Split(","[0])[19]);
@@ -549,8 +544,8 @@ public class Globals : MonoBehaviour
 		_prb.centerOfMass = comAdjust;
 		// The inertia tensor is captured before the box colliders are added and restored
 		// afterwards. This keeps the extra colliders from changing the car's rotational response.
-		Vector3 iT0 = _prb.inertiaTensor;
-		Quaternion iR0 = _prb.inertiaTensorRotation;
+		Vector3 inertiaTensor = _prb.inertiaTensor;
+		Quaternion inertiaTensorRotation = _prb.inertiaTensorRotation;
 		string[] coLines = File.ReadAllLines (path + "/collision.txt");
 		foreach (string line in coLines) {
 			GameObject _col = new GameObject("Collider From File");
@@ -560,18 +555,18 @@ public class Globals : MonoBehaviour
 			// Collision lines are "cx,cy,cz,sx,sy,sz". The centre goes through the y+1 parse, but
 			// the size does not.
 			_col_bcol.center = Vector3FromString(line);
-			float x2 = Convert.ToSingle(line.Split(","[0])[3]);
-			float y2 = Convert.ToSingle(line.Split(","[0])[4]);
-			float z2 = Convert.ToSingle(line.Split(","[0])[5]);
-			_col_bcol.size = new Vector3(x2, y2, z2);
+			float x = Convert.ToSingle(line.Split(","[0])[3]);
+			float y = Convert.ToSingle(line.Split(","[0])[4]);
+			float z = Convert.ToSingle(line.Split(","[0])[5]);
+			_col_bcol.size = new Vector3(x, y, z);
 			PhysicMaterial _col_bcol_physicsMat = getTrackMat();
 			_col_bcol.material = _col_bcol_physicsMat;
 			// The same fresh instance goes to both properties, so the collider never shares a
 			// material with another car.
 			_col_bcol.sharedMaterial = _col_bcol_physicsMat;
 		}
-		_prb.inertiaTensor = iT0;
-		_prb.inertiaTensorRotation = iR0;
+		_prb.inertiaTensor = inertiaTensor;
+		_prb.inertiaTensorRotation = inertiaTensorRotation;
 		return _parent;
 	}
 
@@ -590,12 +585,12 @@ public class Globals : MonoBehaviour
 		string[] _tmdl_array = File.ReadAllLines (folderPath + "/track.txt");
 		foreach (string line in _tmdl_array) {
 			if(line.Length > 1){
-				string _mcol_array_itemWpath = line.Split (","[0])[0];
+				string modelName = line.Split (","[0])[0];
 				// Surface models are found relative to the track folder. Powerup models come from
 				// the shared models folder.
-				GameObject g = tmdl_load.LoadTML(folderPath + "/" + _mcol_array_itemWpath + ".tml", true, true);
+				GameObject g = tmdl_load.LoadTML(folderPath + "/" + modelName + ".tml", true, true);
 				g.transform.parent = surfaces.transform;
-				g.name = _mcol_array_itemWpath;
+				g.name = modelName;
 				Transform tr = g.transform;
 				SetupTransformFromString(line, ref tr);
 			}
@@ -608,11 +603,11 @@ public class Globals : MonoBehaviour
 				// sharedMesh has been taken.
 				GameObject meshObject = new GameObject("Bound", typeof(MeshCollider));
 				meshObject.transform.parent = bounds.transform;
-				string[] _mco_array_line = line.Split(","[0]);
-				string modName = _mco_array_line[0];
-				GameObject montec = tmdl_load.LoadTML(folderPath+"/"+modName+".tml", false, false);
-				meshObject.GetComponent<MeshCollider>().sharedMesh = montec.GetComponent<MeshFilter>().sharedMesh;
-				Destroy(montec);
+				string[] fields = line.Split(","[0]);
+				string modName = fields[0];
+				GameObject model = tmdl_load.LoadTML(folderPath+"/"+modName+".tml", false, false);
+				meshObject.GetComponent<MeshCollider>().sharedMesh = model.GetComponent<MeshFilter>().sharedMesh;
+				Destroy(model);
 				meshObject.GetComponent<MeshCollider>().material = getTrackMat();
 				meshObject.GetComponent<MeshCollider>().sharedMaterial = getTrackMat();
 				Transform tr = meshObject.transform;
@@ -623,17 +618,17 @@ public class Globals : MonoBehaviour
 		string[] puArray = File.ReadAllLines (folderPath + "/powerups.txt");
 		foreach (string line in puArray) {
 			if(line.Length > 1){
-				string _mcol_array_itemWpath = line.Split (","[0])[0];
-				GameObject g = tmdl_load.LoadTML(dataPath + "/models/" + _mcol_array_itemWpath + ".tml", false, true);
+				string modelName = line.Split (","[0])[0];
+				GameObject g = tmdl_load.LoadTML(dataPath + "/models/" + modelName + ".tml", false, true);
 				g.transform.parent = powerups.transform;
-				g.name = _mcol_array_itemWpath;
+				g.name = modelName;
 				Transform tr = g.transform;
 				SetupTransformFromString(line, ref tr);
 				g.AddComponent<BoxCollider>();
 				g.GetComponent<BoxCollider>().isTrigger = true;
 				// Each powerup model has a matching models/<name>.txt of key=value lines.
 				// "boundary" sets the trigger size and "rotate=true" adds RotateObject.
-				string[] settingLines = File.ReadAllLines(dataPath + "/models/" + _mcol_array_itemWpath + ".txt");
+				string[] settingLines = File.ReadAllLines(dataPath + "/models/" + modelName + ".txt");
 				foreach(string item in settingLines){
 					string k = item.Split("="[0])[0];
 					string val = item.Split("="[0])[1];
