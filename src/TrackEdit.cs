@@ -53,7 +53,7 @@ public class TrackEdit : MonoBehaviour {
 
     private int mmclicks;
 
-    private float CTE;
+    private float clickTimer;
 
     // Use this for initialization
     private void Start() {
@@ -140,9 +140,9 @@ public class TrackEdit : MonoBehaviour {
                 var powerupFileContents = string.Empty;
 
                 var ind = 0;
-                float a = 0;
-                var pt = 0;
-                string[] IDs =
+                float powerupProgress = 0;
+                var powerupIndex = 0;
+                string[] powerupTemplates =
                 {
                     "points100,%pos%,0,0,0,1,1,1,Dollar", "repair,%pos%,0,0,0,0.01,0.01,0.01,Health",
                 };
@@ -185,24 +185,24 @@ public class TrackEdit : MonoBehaviour {
                     }
 
                     if (genAI) {
-                        a += powerupChance;
+                        powerupProgress += powerupChance;
                     }
 
-                    // Pickups alternate between the two IDs entries and sit 0.5 above the piece.
-                    if (a >= 1) {
-                        var cmd = IDs[pt];
+                    // Pickups alternate between the two templates and sit 0.5 above the piece.
+                    if (powerupProgress >= 1) {
+                        var cmd = powerupTemplates[powerupIndex];
                         var _pos = string.Empty + pos.x + "," + (pos.y + 0.5f) + "," + pos.z;
 
                         cmd = cmd.Replace("%pos%", _pos);
 
                         powerupFileContents += cmd + "\n";
 
-                        pt++;
-                        if (pt > 1) {
-                            pt = 0;
+                        powerupIndex++;
+                        if (powerupIndex > 1) {
+                            powerupIndex = 0;
                         }
 
-                        a = 0;
+                        powerupProgress = 0;
                     }
 
                     ind++;
@@ -222,11 +222,11 @@ public class TrackEdit : MonoBehaviour {
                 var trackInfo = "track_name=" + trackName + "\ntrack_description=User-generated Micro Car Racing level";
 
                 // Reads pieces 0 and 1, which the check above makes sure of.
-                var startPositions =
+                var startRotation =
                     Quaternion.FromToRotation(placedModels[0].transform.position, placedModels[1].transform.position).eulerAngles.y;
-                startPositions += 90;
+                startRotation += 90;
 
-                var spf = string.Empty + placedModels[1].transform.position.x + "," + placedModels[1].transform.position.y + "," + placedModels[1].transform.position.z + "," + startPositions;
+                var spf = string.Empty + placedModels[1].transform.position.x + "," + placedModels[1].transform.position.y + "," + placedModels[1].transform.position.z + "," + startRotation;
 
                 if (genAI) {
                     trackInfo += "\nraces=circuit0";
@@ -241,7 +241,7 @@ public class TrackEdit : MonoBehaviour {
                     File.WriteAllText(raceFolder + "checkpoints1.txt", aiWPs);
 
                     spf += "\n" + placedModels[0].transform.position.x + "," + placedModels[0].transform.position.y + ","
-                        + placedModels[0].transform.position.z + "," + startPositions;
+                        + placedModels[0].transform.position.z + "," + startRotation;
                 }
 
                 File.WriteAllText(folder + "track.txt", levelFileContents);
@@ -284,11 +284,11 @@ public class TrackEdit : MonoBehaviour {
 
     // Update is called once per frame
     private void Update() {
-        CTE += Time.deltaTime;
+        clickTimer += Time.deltaTime;
 
-        if (CTE >= 1) {
+        if (clickTimer >= 1) {
             mmclicks = 0;
-            CTE = 0;
+            clickTimer = 0;
         }
 
         // Point/"move" the camera
