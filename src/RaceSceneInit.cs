@@ -25,7 +25,6 @@ public class RaceSceneInit : MonoBehaviour {
 	  for(int i=0; i < atf.Length ; i++){
 	    atf[i] = 0;
 	  }
-	  return;
 	}
 
 	void InitializeLight(){
@@ -115,7 +114,6 @@ public class RaceSceneInit : MonoBehaviour {
 		    // and checkpoint arrays are zeroed.
 		    RaceManager.isReady = false;
 		    if(Globals.race.Length > 0) {
-		      string chosenRace = Globals.race;
 		      string level = Globals.track;
 		      Vector3[] check;
 		      System.Collections.Generic.List<Transform> starting = 
@@ -124,12 +122,12 @@ public class RaceSceneInit : MonoBehaviour {
 		      // file order.
 		      starting.Add(playerCar.transform);
 		        //game is set to play races...LOAD THE AI CARS
-		      string[]  racer = System.IO.File.ReadAllLines
-		                    (Globals.dataPath+"/levels/"+level+"/races/"+chosenRace+".txt");
+		      string[]  raceLines = System.IO.File.ReadAllLines
+		                    (Globals.dataPath+"/levels/"+level+"/races/"+Globals.race+".txt");
 
 		      // Each line must be name=value. A line without '=' throws. Unknown names are
 		      // ignored, and a repeated name overwrites the earlier value.
-		      foreach (string line in racer) {
+		      foreach (string line in raceLines) {
 		        string varName = line.Split('=')[0];
 		        string varVal = line.Split('=')[1];
 		        if (varName=="laps") {
@@ -148,10 +146,10 @@ public class RaceSceneInit : MonoBehaviour {
 		          // The value has the form body,path,slot. For example, "car1,path1,2" loads body
 		          // car1, follows path1.txt and starts at slot 2. The slot must fit in a byte (0
 		          // to 255) and exist in startPos.
-		          string[] numbers = varVal.Split(',');
-		          string body = numbers[0];
-		          string path = numbers[1];
-		          int startingspot = System.Convert.ToByte(numbers[2]);
+		          string[] fields = varVal.Split(',');
+		          string body = fields[0];
+		          string path = fields[1];
+		          int startingspot = System.Convert.ToByte(fields[2]);
 		          GameObject ai = Globals.LoadVehicle(body, true);
 		          ai.transform.position = startPos[startingspot];
 		          ai.transform.rotation = Quaternion.Euler(new Vector3(0,startRot[startingspot],0));
@@ -167,13 +165,13 @@ public class RaceSceneInit : MonoBehaviour {
 		          ai.GetComponent<CarManager>().PublicAwake();
 		          GameObject gob3 = new GameObject("AiAdditionalSound");
 		          gob3.AddComponent<AudioSource>();
-		          AudioSource temp = gob3.GetComponent<AudioSource>();
-		          temp.maxDistance = 30.0f;
-		          temp.minDistance = 25.0f;
+		          AudioSource aiSound = gob3.GetComponent<AudioSource>();
+		          aiSound.maxDistance = 30.0f;
+		          aiSound.minDistance = 25.0f;
 		          gob3.transform.parent = ai.transform;
-		          ai.GetComponent<CarManager>().collisionSource = temp;
-		          ai.GetComponent<CarManager>().cashSource = temp;
-		          ai.GetComponent<CarManager>().healthSource = temp;
+		          ai.GetComponent<CarManager>().collisionSource = aiSound;
+		          ai.GetComponent<CarManager>().cashSource = aiSound;
+		          ai.GetComponent<CarManager>().healthSource = aiSound;
 		          ai.GetComponent<CarController>().Immobilize(false, false);
 		          starting.Add(ai.transform);
 		        }

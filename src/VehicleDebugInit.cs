@@ -6,24 +6,22 @@ public class VehicleDebugInit : MonoBehaviour {
     // Use this for initialization
     private void Start() {
         Debug.Log("Loading vehicle " + Globals.vehicle);
-        var shadow = Globals.LoadVehicle(Globals.vehicle, false);
+        car = Globals.LoadVehicle(Globals.vehicle, false);
 
-        car = shadow;
+        car.GetComponent<CarController>().Immobilize(false, true);
 
-        shadow.GetComponent<CarController>().Immobilize(false, true);
-
-        shadow.transform.position = new Vector3(0, 2, 0);
+        car.transform.position = new Vector3(0, 2, 0);
 
         // One cube per BoxCollider on the car or its children, parented to the car so it moves
         // with it.
-        foreach (var box in shadow.GetComponentsInChildren<BoxCollider>()) {
-            var cub = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        foreach (var box in car.GetComponentsInChildren<BoxCollider>()) {
+            var cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
             // Removes the overlay cube's own collider so it does not touch the car's colliders.
-            Destroy(cub.GetComponent<BoxCollider>());
-            cub.transform.parent = car.transform;
-            cub.transform.position = box.transform.TransformPoint(box.center);
+            Destroy(cube.GetComponent<BoxCollider>());
+            cube.transform.parent = car.transform;
+            cube.transform.position = box.transform.TransformPoint(box.center);
             // Twice the collider size, e.g. size (1, 0.5, 2) gives scale (2, 1, 4).
-            cub.transform.localScale = new Vector3(box.size.x * 2, box.size.y * 2, box.size.z * 2);
+            cube.transform.localScale = new Vector3(box.size.x * 2, box.size.y * 2, box.size.z * 2);
         }
     }
 
@@ -37,8 +35,6 @@ public class VehicleDebugInit : MonoBehaviour {
     }
 
     private void Update() {
-        var main = Camera.main.gameObject;
-
         if (Input.GetKeyUp(KeyCode.Escape)) {
             Application.LoadLevel(0);
         }

@@ -66,11 +66,11 @@ public class tmdl_load : MonoBehaviour
                 // vertex's position in Verts, and entries of one subset have to be contiguous.
                 for (int i = 0; i < TrisCount; i++)
                 {
-                    byte T = R.ReadByte();
+                    byte SubsetByte = R.ReadByte();
 
                     // A change of subset byte, or the last entry, flushes the indices gathered so
                     // far into submesh SubsetNo.
-                    if (T != SubsetNo || i == TrisCount - 1)
+                    if (SubsetByte != SubsetNo || i == TrisCount - 1)
                     {
                         // The last vertex is read here so it is flushed too; the continue below
                         // skips reading it a second time.
@@ -91,7 +91,7 @@ public class tmdl_load : MonoBehaviour
                         mesh.SetTriangles(Tri.ToArray(), SubsetNo);
                         Tri.Clear();
 
-                        SubsetNo = T;
+                        SubsetNo = SubsetByte;
 
                         if (i == TrisCount - 1)
                             continue;
