@@ -136,7 +136,7 @@ public class CarManager : MonoBehaviour
 			GUI.DrawTexture (new Rect (1, 1.5f, 75, 8), healthTextureOff, ScaleMode.StretchToFill, true);
 			// Bar width assumes a 100-point scale: 50 health draws 37.5 of 75 pixels. Health below
 			// zero gives a negative width.
-			GUI.DrawTexture (new Rect (1, 1.5f, (healthPoints / 100) * 75, 8), healthTexture, ScaleMode.StretchToFill, true);
+			GUI.DrawTexture (new Rect (1, 1.5f, (healthPoints / maxHealth) * 75, 8), healthTexture, ScaleMode.StretchToFill, true);
 			
 			// Flags
 			GUI.DrawTexture (new Rect (Screen.width - 9, 1.5f, 8, 8), drawFlag, ScaleMode.StretchToFill, true);
@@ -250,7 +250,7 @@ public class CarManager : MonoBehaviour
 			{
 				repairCounter = 0;
 				doRepair = false;
-				healthPoints = 100;
+				healthPoints = maxHealth;
 				CriticalDamage = false;
 				gameObject.GetComponent<CarController>().Immobilize (true,false);
 			}
@@ -292,7 +292,7 @@ public class CarManager : MonoBehaviour
 			
 			if (other.gameObject.CompareTag ("Health"))
 			{
-				healthPoints = 100;
+				healthPoints = maxHealth;
 				CriticalDamage = false;
 				healthSource.audio.PlayOneShot (healthSound);
 				
@@ -318,7 +318,7 @@ public class CarManager : MonoBehaviour
 			// each.
 			if (collision.relativeVelocity.magnitude > 6) 
 			{
-				healthPoints -= (int)(Random.Range (6, 10));
+				healthPoints -= Random.Range (6, 10);
 				
 				if (healthPoints <= 25) 
 					CriticalDamage = true;
