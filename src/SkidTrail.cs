@@ -1,6 +1,3 @@
-using System.Collections;
-
-
 using UnityEngine;
 using System.Collections;
 

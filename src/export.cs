@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class export : MonoBehaviour
 {
-    public export.ExportMode mode;
+    public ExportMode mode;
 
     public enum ExportMode { Track, Bound };
 
